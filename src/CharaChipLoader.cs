@@ -18,6 +18,13 @@ public class CharaChipLoader : SingletonMonoBehaviour<CharaChipLoader> {
 		[InspectorName("後ろ")] Back
 	}
 
+	/// <summary>
+	/// キャラクターの動作、向きの中のコマ番号と対応する順に定義しておく
+	/// </summary>
+	public enum CharaAction {
+		Stop = 0
+	}
+
 	/// <summary> 主人公ChipのIndex </summary>
 	public const int HeroChipIndex = 23;
 

@@ -29,8 +29,8 @@ public class CharaChipSprites : MonoBehaviour {
             }
             else
             {
-                // Alternates facing by slot: even slots FrontSide, odd slots Left.
-                CharaChipLoader.CharaDirect dir = i % 2 == 0 ? CharaChipLoader.CharaDirect.FrontSide : CharaChipLoader.CharaDirect.Left;
+                // Alternates facing by slot: even slots Front, odd slots Left.
+                CharaChipLoader.CharaDirect dir = i % 2 == 0 ? CharaChipLoader.CharaDirect.Front : CharaChipLoader.CharaDirect.Left;
                 units[i].sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(charaId, dir, 0);
                 units[i].enabled = true;
             }

@@ -184,7 +184,7 @@ public class ChoiceUiCanvas : MonoBehaviour
             var setIndex = i;
             mainChoiceButtons[i].onClick.AddListener(() => Choice(setIndex));
         }
-        mapButton.onClick.AddListener(()=> mapCanvas.Show(true));
+        mapButton.onClick.AddListener(()=> mapCanvas.Show(true, false));
     }
 
     /// <summary>

@@ -41,7 +41,7 @@ public class UnitButton : MonoBehaviour
             case CountryData.UnitInfo.WorkState.Stay:
                 GetComponent<Button>().enabled = true;
                 GetComponent<Button>().onClick.AddListener(() => callback(unitInfo.Id));
-                charaChipImage.sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(unitInfo.Id, CharaChipLoader.CharaDirect.Front, CharaChipLoader.CharaAction.Stop);
+                charaChipImage.sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(unitInfo.Id, CharaChipLoader.CharaDirect.Front, (int)CharaChipLoader.CharaAction.Stop);
                 charaChipImage.gameObject.SetActive(true);
                 break;
             case CountryData.UnitInfo.WorkState.Injured:

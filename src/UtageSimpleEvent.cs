@@ -22,7 +22,7 @@ public class UtageSimpleEvent : MonoBehaviour
     private IEnumerator PlaySinario(AdvEngine engine, string sinarioName, UnityAction callback)
     {
         // ジャンプ
-        engine.JumpScenario("SavageTribe");
+        engine.JumpScenario(sinarioName);
             
         // シナリオが終了するまで待機
         while (!engine.IsEndScenario)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Com.AdsCommon;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

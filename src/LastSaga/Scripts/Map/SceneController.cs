@@ -19,7 +19,7 @@ namespace LastSaga.Scripts.Map
             isSceneEnable = true;
             sceneStartTime = Time.time;
 
-            mapCanvas.Show(showGauge: false, showMoney: true);
+            mapCanvas.Show(false, true);
         }
 
         private void Update()
@@ -37,7 +37,7 @@ namespace LastSaga.Scripts.Map
                 // Story 0 is the opening, so the story shown after the nth castle is n-1; with
                 // zero castles this passes -1, which Story reports as out of range.
                 Story.SceneController.SetParameter(SingletonMonoBehaviour<DataManager>.Instance.Country.CapturedCastleNum - 1, "Castle");
-                SingletonMonoBehaviour<FadeManager>.Instance.LoadScene("Castle", 0.5f);
+                SingletonMonoBehaviour<FadeManager>.Instance.LoadScene("Story", 0.5f);
             }
         }
     }
