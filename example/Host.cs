@@ -34,30 +34,25 @@ namespace Example
         /// <summary>Clicks the Button on the active object of that name, if it is enabled; then a frame runs.</summary>
         public static bool Click(string name)
         {
-            var button = EngineLoop.Objects.Where(go => go.name == name && go.activeInHierarchy)
-                .Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null);
-            var clicked = button != null && button.enabled;
-            if (clicked) Guard(button.onClick.Invoke);
-            EngineLoop.Step();
+            var clicked = false;
+            EngineLoop.Step(() =>
+            {
+                var button = EngineLoop.Objects.Where(go => go.name == name && go.activeInHierarchy)
+                    .Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null);
+                clicked = button != null && button.enabled;
+                if (clicked) button.onClick.Invoke();
+            });
             return clicked;
         }
 
         public static void Type(string name, string text)
         {
-            Find(name).GetComponent<InputField>().text = text;
-            EngineLoop.Step();
+            EngineLoop.Step(() => Find(name).GetComponent<InputField>().text = text);
         }
 
         public static void Touch() { EngineLoop.Touch(); }
 
         public static void Wait(float seconds) { EngineLoop.Wait(seconds); }
-
-        /// <summary>A throw in a listener is logged as Unity logs it, and the game goes on.</summary>
-        private static void Guard(Action action)
-        {
-            try { action(); }
-            catch (Exception e) { Debug.LogError(e); }
-        }
 
         public static List<string> Show()
         {

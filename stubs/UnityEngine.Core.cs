@@ -399,7 +399,8 @@ namespace UnityEngine
             co.resumeTime = co.routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0f;
         }
 
-        internal static void Frame(float frameLength)
+        /// <summary>One frame; input runs after the frame's Start messages, before Update, as the event system does.</summary>
+        internal static void Frame(float frameLength, Action input)
         {
             Time.Advance(frameLength);
             Func<MonoBehaviour, bool> running = mb => !mb.destroyed && mb.awakened && mb.enabled && mb.gameObject.activeInHierarchy;
@@ -409,6 +410,8 @@ namespace UnityEngine
                 mb.started = true;
                 Call(mb, "Start");
             }
+            try { input?.Invoke(); }
+            catch (Exception e) { Debug.LogError(e); }
             foreach (var mb in LiveComponents().OfType<MonoBehaviour>().ToArray())
                 if (mb.started && running(mb)) Call(mb, "Update");
             foreach (var co in Coroutines.ToArray())
@@ -453,7 +456,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.LoadPending();
         }
 
-        public static void Step() { World.Frame(FrameLength); }
+        public static void Step(Action input = null) { World.Frame(FrameLength, input); }
 
         public static void Wait(float seconds)
         {
