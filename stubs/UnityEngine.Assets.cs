@@ -62,8 +62,9 @@ namespace UnityEngine
             var kind = typeof(T) == typeof(Object) ? null : typeof(T);
             var key = path + "|" + kind;
             if (cache.TryGetValue(key, out var cached)) return cached as T;
-            var file = Directory.Exists(Path.GetDirectoryName(Path.Combine(Root, path)))
-                ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)), Path.GetFileName(path) + ".*").FirstOrDefault(f => !f.EndsWith(".meta"))
+            var folder = Path.GetDirectoryName(Path.Combine(Root, path));
+            var file = Directory.Exists(folder)
+                ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault(f => !f.EndsWith(".meta"))
                 : null;
             var asset = file == null ? null : LoadFile(file, kind);
             cache[key] = asset;

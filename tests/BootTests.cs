@@ -11,7 +11,8 @@ namespace Tests
         [Fact]
         public void BootMakesEachManagerOnceAndANewGameThatASaveKeeps()
         {
-            var data = Game.Boot("Title");
+            DataManager data = null;
+            Assert.DoesNotContain("Error", Game.Logged(() => data = Game.Boot("Title")));
             Host.Click("StartButton");
             Game.Fade();
             Assert.Equal("NameEntry", Host.Scene);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Example;
@@ -15,16 +14,6 @@ namespace Tests
     /// <summary>What the castle and battle controllers call, through the scenes' own objects.</summary>
     public class EventTests
     {
-        private static string Logged(Action action)
-        {
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return log.ToString();
-        }
-
         private static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -51,7 +40,7 @@ namespace Tests
             var called = 0;
             report.PlayUtage(engine, data.Country, () => called++);
             Assert.False(engine.Param.TryGetParameter("reportCapital", out _));
-            var log = Logged(() => Host.Wait(0.5f));
+            var log = Game.Logged(() => Host.Wait(0.5f));
             Assert.Contains("JumpScenario Report", log);
             Assert.Equal(1, called);
             Assert.Equal(new object[] { 100, 500, 400, 400 }, new[] { "reportCapital", "reportRevenue", "reportCost", "reportSoldierCost" }.Select(k => Param(engine, k)));
@@ -78,7 +67,7 @@ namespace Tests
             engine.Param.SetParameterInt("addUnit2", 7);
             engine.Param.SetParameterString("nextSinarioName", "06A");
             var called = false;
-            var log = Logged(() =>
+            var log = Game.Logged(() =>
             {
                 Game.Component<UtageSpecificEvent>().PlayUtage(engine, data.Country, () => called = true);
                 Host.Wait(0.2f);
@@ -99,7 +88,7 @@ namespace Tests
             Game.Boot("Castle", d => Game.Started(d, false));
             var engine = Game.Component<AdvEngine>();
             var called = 0;
-            var log = Logged(() =>
+            var log = Game.Logged(() =>
             {
                 Game.Component<UtageSimpleEvent>().PlayUtage(engine, "SavageTribe2", () => called++);
                 Host.Wait(0.1f);

@@ -49,5 +49,16 @@ namespace Tests
         public static T Component<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
         public static void Fade() { Host.Wait(1.2f); }
+
+        /// <summary>What Debug logs while the action runs.</summary>
+        public static string Logged(Action action)
+        {
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { action(); }
+            finally { Console.SetOut(console); }
+            return log.ToString();
+        }
     }
 }

@@ -110,12 +110,7 @@ namespace Tests
             var country = NewCountry();
             foreach (var id in new[] { 1, 2, 3, 5, 6, 7, 8, 9 }) country.AddUnit(id);
             Assert.Equal(8, country.UnitNum);
-            var log = new System.IO.StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            country.AddUnit(10);
-            Console.SetOut(console);
-            Assert.Contains("ユニット枠の空きがありません", log.ToString());
+            Assert.Contains("Error: ユニット枠の空きがありません", Game.Logged(() => country.AddUnit(10)));
             Assert.DoesNotContain(country.HaveUnitInfos, u => u.Id == 10);
 
             country.HaveUnitInfos[0].Loyalty = 95;
