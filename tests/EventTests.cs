@@ -235,7 +235,7 @@ namespace Tests
         {
             var data = Game.Boot("Castle", d => { Game.Started(d, false); d.Profile.DiamondNum = 40; });
             UnityPurchasing.TestApproves = true;
-            Assert.True(Host.Click("PoliticsButton") && Host.Click("ChoiceButton5") && Host.Click("ChoiceButton4"));
+            Game.OpenShop();
             Assert.True(Host.Click("Buy25Button"));
             Assert.Equal(65, data.Profile.DiamondNum);
             Assert.NotNull(Host.Find("ThankYouCanvas"));

@@ -50,6 +50,14 @@ namespace Tests
 
         public static void Fade() { Host.Wait(1.2f); }
 
+        /// <summary>Clicks each button in turn; each must be an enabled button.</summary>
+        public static void Open(params string[] buttons)
+        {
+            foreach (var button in buttons) Assert.True(Host.Click(button), button);
+        }
+
+        public static void OpenShop() { Open("PoliticsButton", "ChoiceButton5", "ChoiceButton4"); }
+
         /// <summary>What Debug logs while the action runs.</summary>
         public static string Logged(Action action)
         {

@@ -83,24 +83,19 @@ namespace Tests
             Assert.Equal("History", Host.Scene);
         }
 
-        private static void Open(params string[] buttons)
-        {
-            foreach (var button in buttons) Assert.True(Host.Click(button), button);
-        }
-
         [Fact]
         public void PoliticsRunsTheActionWithTheChosenRetainer()
         {
             var data = Game.Boot("Castle", d => Game.Started(d, true));
-            Open("PoliticsButton", "ChoiceButton1", "ChoiceButton2");
+            Game.Open("PoliticsButton", "ChoiceButton1", "ChoiceButton2");
             Assert.Equal("農地開拓：政治力が影響", Game.Text("GuideText"));
             Assert.NotNull(Host.Find("UnitButton2"));
             Assert.Null(Host.Find("UnitButton3"));
-            Open("UnitCancelButton");
+            Game.Open("UnitCancelButton");
             Assert.Equal("政治は何を行おうか", Game.Text("LeaderSpeechText"));
             Assert.Equal(5000, data.Country.Capital);
 
-            Open("ChoiceButton1", "ChoiceButton2", "UnitButton1", "UnitDecideButton");
+            Game.Open("ChoiceButton1", "ChoiceButton2", "UnitButton1", "UnitDecideButton");
             Assert.Null(Host.Find("ChoiceUiCanvas"));
             Assert.Equal(4000, data.Country.Capital);
             Assert.Equal(50 + 40 * 1000 / 2500, data.Country.NationalPower);
@@ -112,10 +107,10 @@ namespace Tests
         public void PoliticsWithoutMoneyOrRetainers()
         {
             var data = Game.Boot("Castle", d => { Game.Started(d, false); d.Country.Capital = 0; });
-            Open("PoliticsButton");
+            Game.Open("PoliticsButton");
             Assert.False(Host.Click("ChoiceButton1"));
             Assert.False(Host.Click("ChoiceButton3"));
-            Open("ChoiceButton2", "ChoiceButton1");
+            Game.Open("ChoiceButton2", "ChoiceButton1");
             Assert.Equal(1800, data.Country.MilitaryForces);
             Assert.Equal("支持が0増加。兵力が200減りました。\n（武将の怠慢で支持がさらに0減少）", Game.Component<PoliticsPhase>().NoticeMessage);
         }
@@ -124,55 +119,53 @@ namespace Tests
         public void MilitaryAffairsTrainConscriptRefuseAndHoldTheSally()
         {
             var data = Game.Boot("Castle", d => { Game.Started(d, true); d.Profile.DiamondNum = 2; });
-            Open("MilitaryButton", "ChoiceButton1", "ChoiceButton1", "UnitButton1", "UnitDecideButton");
+            Game.Open("MilitaryButton", "ChoiceButton1", "ChoiceButton1", "UnitButton1", "UnitDecideButton");
             Assert.Equal(4500, data.Country.Capital);
             Assert.Equal(50 + 85 * 500 / 2500, data.Country.Proficiency);
 
-            Open("MilitaryButton", "ChoiceButton3", "ChoiceButton1");
+            Game.Open("MilitaryButton", "ChoiceButton3", "ChoiceButton1");
             Assert.Equal(2000 + 50 * 10, data.Country.MilitaryForces);
             Assert.Equal(50 - 3, data.Country.Popularity);
 
-            Open("MilitaryButton", "ChoiceButton5", "ChoiceButton3");
+            Game.Open("MilitaryButton", "ChoiceButton5", "ChoiceButton3");
             Assert.Equal(2, data.Profile.DiamondNum);
             Assert.Equal("ダイヤをいくら換金しようか", Game.Text("LeaderSpeechText"));
-            Open("ChoiceButton2");
+            Game.Open("ChoiceButton2");
             Assert.Equal(0, data.Profile.DiamondNum);
             Assert.Equal(4500 + 2500, data.Country.Capital);
 
             data.Country.MilitaryForces = 99;
-            Open("MilitaryButton");
+            Game.Open("MilitaryButton");
             Assert.False(Host.Click("ChoiceButton4"));
             data.Country.MilitaryForces = 100;
-            Open("ChoiceButton5", "ChoiceButton5", "ChoiceButton4", "ChoiceButton3", "UnitButton2", "UnitDecideButton");
+            Game.Open("ChoiceButton5", "ChoiceButton5", "ChoiceButton4", "ChoiceButton3", "UnitButton2", "UnitDecideButton");
             var phase = Game.Component<MilitaryAffairsPhase>();
             Assert.True(phase.IsSally);
             Assert.Equal((70, 2), (phase.SallyMilitaryNum, phase.SallyUnitId));
         }
 
-        private static void OpenShop() { Open("PoliticsButton", "ChoiceButton5", "ChoiceButton4"); }
-
         [Fact]
         public void DiamondShopAnswersUnpaidAndTheAdRewards()
         {
             var data = Game.Boot("Castle", d => Game.Started(d, false));
-            OpenShop();
-            Open("Buy10Button");
+            Game.OpenShop();
+            Game.Open("Buy10Button");
             Assert.Equal("PurchaseFailureReason.PaymentDeclined", Game.Text("ErrorText"));
-            Open("ErrorCloseButton");
+            Game.Open("ErrorCloseButton");
             Assert.Null(Host.Find("DiamondSaleUiCanvas"));
             Assert.Equal(3, data.Profile.DiamondNum);
 
-            Open("ChoiceButton5", "ChoiceButton4", "AdButton");
+            Game.Open("ChoiceButton5", "ChoiceButton4", "AdButton");
             Assert.Equal("ダイヤを3個獲得しました", Game.Text("ErrorText"));
             Assert.Equal(6, data.Profile.DiamondNum);
             Assert.StartsWith("あと 09:", Game.Text("PriceText"));
-            Open("ErrorCloseButton");
+            Game.Open("ErrorCloseButton");
 
             data.Profile.DiamondNum = 80;
-            Open("ChoiceButton5", "ChoiceButton4");
+            Game.Open("ChoiceButton5", "ChoiceButton4");
             Assert.Equal(new[] { true, false, false }, new[] { "Buy10Button", "Buy25Button", "Buy50Button" }.Select(n => Game.Find<Button>(n).enabled));
             Assert.Equal(Color.gray, Game.Find<Image>("Buy50Button").color);
-            Open("ShopCancelButton");
+            Game.Open("ShopCancelButton");
             Assert.Null(Host.Find("DiamondSaleUiCanvas"));
         }
 
@@ -180,7 +173,7 @@ namespace Tests
         public void CastleMapShowsCapturedCastlesUntilTouched()
         {
             Game.Boot("Castle", d => { Game.Started(d, false); d.Country.CapturedCastleNum = 3; });
-            Open("PoliticsButton", "MapButton");
+            Game.Open("PoliticsButton", "MapButton");
             Assert.Equal(3, Enumerable.Range(0, 10).Count(i => Host.Find($"CapturedMark{i}") != null));
             Assert.Equal("兵" + EnemyTable.Instance.Datas[2].MilitaryForcesMax, Game.Text("MilitaryText3"));
             Host.Touch();
@@ -191,16 +184,16 @@ namespace Tests
         public void DebugPanelStepsWithinTheScenariosAndReserves()
         {
             var data = Game.Boot("Castle", d => Game.Started(d, false));
-            Open("PrevButton");
+            Game.Open("PrevButton");
             Assert.Equal("01", Game.Text("PlaySinarioText"));
-            for (var i = 0; i < 25; i++) Open("NextButton");
+            for (var i = 0; i < 25; i++) Game.Open("NextButton");
             Assert.Equal("10", Game.Text("PlaySinarioText"));
-            Open("PrevButton", "PlayButton");
+            Game.Open("PrevButton", "PlayButton");
             Assert.Equal("09C", data.Country.ReservedSinarioName);
             Assert.Equal(new[] { 1, 1 }, data.Country.ReservedPlaySinarioMonths);
             Game.Fade();
             Assert.Equal("01", Game.Text("PlaySinarioText"));
-            Open("DebugTitleButton");
+            Game.Open("DebugTitleButton");
             Game.Fade();
             Assert.Equal("Title", Host.Scene);
         }
@@ -215,15 +208,15 @@ namespace Tests
         public void HelpShowsEachPanel(string button, string panel)
         {
             Game.Boot("Castle", d => Game.Started(d, false));
-            Open("PoliticsButton", "FunctionButton");
+            Game.Open("PoliticsButton", "FunctionButton");
             Assert.Equal("Function", Host.Scene);
-            Open(button);
+            Game.Open(button);
             var shown = new[] { "Tutorial01", "Tutorial02", "Tutorial03", "Tutorial04", "Question", "Words" }.Where(p => Host.Find(p) != null);
             Assert.Equal(new[] { panel }, shown);
             Assert.Null(Host.Find("ReturnButton"));
-            Open("ReturnButton2");
+            Game.Open("ReturnButton2");
             Assert.Null(Host.Find(panel));
-            Open("ReturnButton");
+            Game.Open("ReturnButton");
             Assert.Equal("Castle", Host.Scene);
         }
 
@@ -242,7 +235,7 @@ namespace Tests
             Assert.Equal("Story", Host.Scene);
             Assert.StartsWith("テストの軍は第2の城", Game.Text("StoryText"));
             Host.Wait(4f);
-            Open("NextButton");
+            Game.Open("NextButton");
             Game.Fade();
             Assert.Equal("Castle", Host.Scene);
         }
@@ -255,18 +248,18 @@ namespace Tests
             Assert.Equal("???", label("Ending01", "EndingNameText"));
             Assert.Equal(AchievementTable.Instance[3].KingName, label("Ending04", "EndingNameText"));
             Assert.Equal(AchievementTable.Instance[0].BounsName, label("Ending01", "BounsText"));
-            Open("Ending01");
+            Game.Open("Ending01");
             Game.Fade();
             Assert.Equal("History", Host.Scene);
-            Open("Ending04");
+            Game.Open("Ending04");
             Game.Fade();
             Assert.Equal("Story", Host.Scene);
             Assert.Contains("music: Ending", Host.Show());
             Assert.Contains(AchievementTable.Instance[3].KingName, Game.Text("StoryText"));
             Host.Wait(4f);
-            Open("NextButton");
+            Game.Open("NextButton");
             Game.Fade();
-            Open("BackButton");
+            Game.Open("BackButton");
             Game.Fade();
             Assert.Equal("Title", Host.Scene);
         }
@@ -275,18 +268,18 @@ namespace Tests
         public void BattleRestartCostsThreeDiamondsAndReloads()
         {
             var data = Game.Boot("Battle", d => { Game.Started(d, false); d.Profile.DiamondNum = 2; d.Battle.Turn = 4; d.Battle.PlayerTroop.Morale = 80; });
-            Open("RestartButton");
+            Game.Open("RestartButton");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("Arrow_disable", Game.Find<Image>("ArrowButton").sprite.name);
-            Open("RestartDecideButton");
+            Game.Open("RestartDecideButton");
             Assert.Equal(4, data.Battle.Turn);
-            Open("RestartCancelButton");
+            Game.Open("RestartCancelButton");
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("Arrow_activate", Game.Find<Image>("ArrowButton").sprite.name);
             Assert.Equal("Wall_normal", Game.Find<Image>("WallButton").sprite.name);
 
             data.Profile.DiamondNum = 5;
-            Open("RestartButton", "RestartDecideButton");
+            Game.Open("RestartButton", "RestartDecideButton");
             Assert.Equal((0, 50, 2), (data.Battle.Turn, data.Battle.PlayerTroop.Morale, data.Profile.DiamondNum));
             Game.Fade();
             Assert.Equal("Battle", Host.Scene);
@@ -296,7 +289,7 @@ namespace Tests
 
             Host.Boot("Battle");
             Assert.Equal("Battle", Game.Text("SceneNameText"));
-            Open("GotoTitleButton");
+            Game.Open("GotoTitleButton");
             Game.Fade();
             Assert.Equal("Title", Host.Scene);
         }
