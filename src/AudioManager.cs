@@ -57,8 +57,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 		if (!bgmDict.ContainsKey(bgmName))
 			throw new ArgumentException(string.Format("{0}は存在しません、{1}を確認してください", bgmName, BgmResourcePath));
 
-		// 同じBGMの場合は、スキップ
-		if (bgmSource.clip == bgmDict[bgmName])
+		// 同じBGMが再生中の場合は、スキップ
+		if (bgmSource.clip == bgmDict[bgmName] && bgmSource.isPlaying)
 			return;
 
 		// BGMの設定

@@ -69,6 +69,9 @@ namespace Tests
             audio.PlayBgm("Opening");
             Assert.Single(audio.gameObject.GetComponents<AudioSource>());
             Assert.True(bgm.isPlaying);
+            audio.StopBgm();
+            audio.PlayBgm("Opening");
+            Assert.True(bgm.isPlaying);
             Assert.Throws<ArgumentException>(() => audio.PlayBgm("Nothing"));
 
             audio.PlaySe("clash");
