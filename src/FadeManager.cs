@@ -59,5 +59,6 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager> {
 			time += Time.deltaTime;
 			yield return 0;
 		}
+		fadeAlpha = 0f;
 	}
 }

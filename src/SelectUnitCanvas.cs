@@ -55,6 +55,8 @@ public class SelectUnitCanvas : MonoBehaviour
         selectedCharaDescriptionText.gameObject.SetActive(false);
         decideButton.gameObject.SetActive(false);
 
+        decideButton.onClick.RemoveListener(HideByDecide);
+        cancelButton.onClick.RemoveListener(HideByCancel);
         decideButton.onClick.AddListener(HideByDecide);
         cancelButton.onClick.AddListener(HideByCancel);
 

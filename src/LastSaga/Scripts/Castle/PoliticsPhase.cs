@@ -63,7 +63,7 @@ namespace LastSaga.Scripts.Castle
                     break;
 
                 case ChoiceUiCanvas.AffairsAction.ImposeTax:
-                    NoticeMessage = CreateMessage("資金", "支持", country.Popularity * effectPower, useValue);
+                    NoticeMessage = CreateMessage("資金", "支持", country.Popularity * effectPower, 1 + useValue);
                     country.Capital += country.Popularity * effectPower;
                     country.Popularity -= (1 + useValue);
                     break;
@@ -101,7 +101,7 @@ namespace LastSaga.Scripts.Castle
                 }
                 else
                 {
-                    msg += $"\n（武将の怠慢で{addResourceName}がさらに{(int)((performanceRate - 1f) * addBase)}減少）";
+                    msg += $"\n（武将の怠慢で{addResourceName}がさらに{(int)((1f - performanceRate) * addBase)}減少）";
                 }
             }
             return msg;
