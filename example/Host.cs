@@ -29,7 +29,7 @@ namespace Example
             lastShown = new HashSet<string>(Show());
         }
 
-        public static GameObject Find(string name) { return EngineLoop.Objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy); }
+        public static GameObject Find(string name) { return GameObject.Find(name); }
 
         /// <summary>Clicks the Button on the active object of that name, if it is enabled; then a frame runs.</summary>
         public static bool Click(string name)
