@@ -12,18 +12,12 @@ public sealed class MonoPInvokeCallbackAttribute : System.Attribute
 [System.Serializable]
 public class AchievementTable : UnityEngine.ScriptableObject
 {
-  //
-  // Fields
-  //
   public AchievementTable.Entity[] Datas;
   /// <summary>
   /// Shared by all callers and set only by a successful load in Instance.
   /// </summary>
   private static AchievementTable instance;
 
-  //
-  // Static Properties
-  //
   public static AchievementTable Instance
   {
     get
@@ -47,9 +41,6 @@ public class AchievementTable : UnityEngine.ScriptableObject
     }
   }
 
-  //
-  // Properties
-  //
   public AchievementTable.Entity this[int i]
   {
     // There is no bounds check. i must be in 0..Datas.Length-1, otherwise the array access throws
@@ -57,22 +48,9 @@ public class AchievementTable : UnityEngine.ScriptableObject
     get { return Datas[i]; }
   }
 
-  //
-  // Constructors
-  //
-  public AchievementTable()
-  {
-  }
-
-  //
-  // Nested Types
-  //
   [System.Serializable]
   public class Entity
   {
-    //
-    // Fields
-    //
     public string KingName;
     public string BounsName;
     public float MilitaryForcesRate;
@@ -85,27 +63,14 @@ public class AchievementTable : UnityEngine.ScriptableObject
     public int ProficiencyAddValue;
     public int NationalPowerAddValue;
     public int PopularityAddValue;
-
-    //
-    // Constructors
-    //
-    public Entity()
-    {
-    }
   }
 }
 [System.Serializable]
 public class EndingConditionTable : UnityEngine.ScriptableObject
 {
-  //
-  // Fields
-  //
   public EndingConditionTable.Entity[] Datas;
   private static EndingConditionTable instance;
 
-  //
-  // Static Properties
-  //
   public static EndingConditionTable Instance
   {
     // This uses the same cached load as AchievementTable.Instance, from its own asset path.
@@ -124,55 +89,26 @@ public class EndingConditionTable : UnityEngine.ScriptableObject
     }
   }
 
-  //
-  // Properties
-  //
   public EndingConditionTable.Entity this[int i]
   {
     // The same index range rule as AchievementTable's indexer applies.
     get { return Datas[i]; }
   }
 
-  //
-  // Constructors
-  //
-  public EndingConditionTable()
-  {
-  }
-
-  //
-  // Nested Types
-  //
   [System.Serializable]
   public class Entity
   {
-    //
-    // Fields
-    //
     public int MonthLimit;
     public int PopularityRequest;
     public int GoodLoyaltyUnitRequest;
-
-    //
-    // Constructors
-    //
-    public Entity()
-    {
-    }
   }
 }
 [System.Serializable]
 public class EnemyTable : UnityEngine.ScriptableObject
 {
-  //
-  // Fields
-  //
   public EnemyTable.Entity[] Datas;
   private static EnemyTable instance;
 
-  //
-  // Static Properties
-  //
   public static EnemyTable Instance
   {
     // This uses the same cached load as AchievementTable.Instance, from its own asset path.
@@ -191,55 +127,26 @@ public class EnemyTable : UnityEngine.ScriptableObject
     }
   }
 
-  //
-  // Properties
-  //
   public EnemyTable.Entity this[int i]
   {
     get { return Datas[i]; }
   }
 
-  //
-  // Constructors
-  //
-  public EnemyTable()
-  {
-  }
-
-  //
-  // Nested Types
-  //
   [System.Serializable]
   public class Entity
   {
-    //
-    // Fields
-    //
     public int Id;
     public int MilitaryForcesMax;
     public int Proficiency;
     public int UnitId;
-
-    //
-    // Constructors
-    //
-    public Entity()
-    {
-    }
   }
 }
 [System.Serializable]
 public class UnitTable : UnityEngine.ScriptableObject
 {
-  //
-  // Fields
-  //
   public UnitTable.Entity[] Datas;
   private static UnitTable instance;
 
-  //
-  // Static Properties
-  //
   public static UnitTable Instance
   {
     // This uses the same cached load as AchievementTable.Instance, from its own asset path.
@@ -258,30 +165,14 @@ public class UnitTable : UnityEngine.ScriptableObject
     }
   }
 
-  //
-  // Properties
-  //
   public UnitTable.Entity this[int i]
   {
     get { return Datas[i]; }
   }
 
-  //
-  // Constructors
-  //
-  public UnitTable()
-  {
-  }
-
-  //
-  // Nested Types
-  //
   [System.Serializable]
   public class Entity
   {
-    //
-    // Fields
-    //
     public int Id;
     public string Name;
     public string ShortName;
@@ -291,12 +182,5 @@ public class UnitTable : UnityEngine.ScriptableObject
     public float RushRate;
     public int Personality;
     public string Introduction;
-
-    //
-    // Constructors
-    //
-    public Entity()
-    {
-    }
   }
 }
