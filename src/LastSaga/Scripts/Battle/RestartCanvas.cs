@@ -43,8 +43,7 @@ namespace LastSaga.Scripts.Battle
             // start paused.
             charChipMover.AllStop();
             Time.timeScale = 1f;
-            var tempBattle = DataManager.Instance.Battle;
-            tempBattle.BattleReset();
+            DataManager.Instance.Battle.BattleReset();
             // Diamonds are charged only after the reset and are saved before the scene reload.
             DataManager.Instance.Profile.DiamondNum -= 3;
             DataManager.Instance.Save();

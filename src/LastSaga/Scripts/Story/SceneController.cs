@@ -91,8 +91,7 @@ namespace LastSaga.Scripts.Story
             var moveSpeed = Input.GetMouseButton(0) ? textMoveHighSpeed : textMoveNormalSpeed;
 
             //テキストをスクロールさせる
-            var rt = storyText.rectTransform;
-            rt.localPosition += new Vector3(0f, moveSpeed * Time.deltaTime, 0f);
+            storyText.rectTransform.localPosition += new Vector3(0f, moveSpeed * Time.deltaTime, 0f);
 
             //表示終了
             if (0f < storyText.rectTransform.localPosition.y)
