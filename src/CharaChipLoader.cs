@@ -96,8 +96,8 @@ public class CharaChipLoader : SingletonMonoBehaviour<CharaChipLoader> {
 		/// which is "Chara01_28".
 		/// </summary>
 		private static readonly int[] StartIndexFor8Chara = { 0, 3, 6, 9, 48, 51, 54, 57 };
-		private static readonly int IntarvalDirectFor1Chara = 3;
-		private static readonly int IntarvalDirectFor8Chara = 12;
+		private static readonly int IntervalDirectFor1Chara = 3;
+		private static readonly int IntervalDirectFor8Chara = 12;
 
 		/// <summary>
 		/// コンストラクタ
@@ -135,10 +135,10 @@ public class CharaChipLoader : SingletonMonoBehaviour<CharaChipLoader> {
 			// A single-character sheet puts directions 3 apart from index 0, so Back (3) with
 			// frame 2 gives index 11.
 			if (IncludeUnitIds.Length == 1)
-				spriteIdx += (int)direct * IntarvalDirectFor1Chara;
+				spriteIdx += (int)direct * IntervalDirectFor1Chara;
 			else {
 				spriteIdx = StartIndexFor8Chara[charaIdx];
-				spriteIdx += (int)direct * IntarvalDirectFor8Chara;
+				spriteIdx += (int)direct * IntervalDirectFor8Chara;
 			}
 
 			spriteIdx += koma;

@@ -25,8 +25,8 @@ public class ChoiceUiCanvas : MonoBehaviour
 
     UiGroups nowUiGroups;
     OperationPhase nowPhase = OperationPhase.SelectAction;
-    int selectedIndex1;
-    int selectedIndex2;
+    int selectedActionIndex;
+    int selectedConsumptionIndex;
     UnityAction<AffairsAction, int, int, int> closeCallback;
 
     AffairsAction actedAction;
@@ -57,7 +57,7 @@ public class ChoiceUiCanvas : MonoBehaviour
     };
 
     /// <summary>
-    /// Indexed as [(int)nowUiGroups][selectedIndex1] and shown as the leader's prompt in the
+    /// Indexed as [(int)nowUiGroups][selectedActionIndex] and shown as the leader's prompt in the
     /// consumption phase.
     /// </summary>
     readonly string[][] LeaderSpeechTexts = new[]
@@ -97,7 +97,7 @@ public class ChoiceUiCanvas : MonoBehaviour
      };
 
     /// <summary>
-    /// The row is selectedIndex1 + (int)nowUiGroups * 5, so politics uses rows 0-4 and military
+    /// The row is selectedActionIndex + (int)nowUiGroups * 5, so politics uses rows 0-4 and military
     /// rows 5-9. The column is the button pressed in the consumption phase. Args1 is a percentage
     /// or count, and Args2 is a cap or multiplier, depending on the action.
     /// </summary>
@@ -195,7 +195,7 @@ public class ChoiceUiCanvas : MonoBehaviour
     {
         if (nowPhase == OperationPhase.SelectAction)
         {
-            selectedIndex1 = buttonIndex;
+            selectedActionIndex = buttonIndex;
             nowPhase = OperationPhase.SelectConsumption;
 
             // Buttons disabled in the action phase are re-enabled, because every amount option,
@@ -209,7 +209,7 @@ public class ChoiceUiCanvas : MonoBehaviour
         }
         else
         {
-            selectedIndex2 = buttonIndex;
+            selectedConsumptionIndex = buttonIndex;
             ExecButtonAction();
         }
     }
@@ -294,7 +294,7 @@ public class ChoiceUiCanvas : MonoBehaviour
 
     void SetTextConsumptionPhase()
     {
-        leaderSpeechText.text = LeaderSpeechTexts[(int)nowUiGroups][selectedIndex1];
+        leaderSpeechText.text = LeaderSpeechTexts[(int)nowUiGroups][selectedActionIndex];
 
         for (var index = 0; index < mainChoiceButtons.Length; index++)
         {
@@ -304,10 +304,10 @@ public class ChoiceUiCanvas : MonoBehaviour
 
     string ChoiseButtonText(int buttonIndex)
     {
-        var sData = DataManager.Instance.Country;
+        var country = DataManager.Instance.Country;
         // Must use the same row and column formula as ExecButtonAction, so the shown amount
         // matches what is spent.
-        var parameter = AffairsButtons[selectedIndex1 + (int)nowUiGroups * 5, buttonIndex];
+        var parameter = AffairsButtons[selectedActionIndex + (int)nowUiGroups * 5, buttonIndex];
 
         switch (parameter.PressedBehaviour)
         {
@@ -315,10 +315,10 @@ public class ChoiceUiCanvas : MonoBehaviour
             case AffairsAction.Giving:
             case AffairsAction.Training:
             case AffairsAction.Recruit:
-                return RoundUseResource(sData.Capital, parameter.Args1, parameter.Args2) + " G";
+                return RoundUseResource(country.Capital, parameter.Args1, parameter.Args2) + " G";
 
             case AffairsAction.Subjugation:
-                return RoundUseResource(sData.MilitaryForces, parameter.Args1, parameter.Args2) + " 人";
+                return RoundUseResource(country.MilitaryForces, parameter.Args1, parameter.Args2) + " 人";
 
             case AffairsAction.ImposeTax:
                 // Example: popularity 50 with Args2 20 shows 1000 G.
@@ -347,8 +347,8 @@ public class ChoiceUiCanvas : MonoBehaviour
 
     void ExecButtonAction()
     {
-        var sData = DataManager.Instance.Country;
-        var parameter = AffairsButtons[selectedIndex1 + (int)nowUiGroups * 5, selectedIndex2];
+        var country = DataManager.Instance.Country;
+        var parameter = AffairsButtons[selectedActionIndex + (int)nowUiGroups * 5, selectedConsumptionIndex];
 
         actedAction = parameter.PressedBehaviour;
         useResource = 0;
@@ -359,13 +359,13 @@ public class ChoiceUiCanvas : MonoBehaviour
             case AffairsAction.Giving:
             case AffairsAction.Training:
             case AffairsAction.Recruit:
-                useResource = RoundUseResource(sData.Capital, parameter.Args1, parameter.Args2);
+                useResource = RoundUseResource(country.Capital, parameter.Args1, parameter.Args2);
                 effectPower = 0;
                 OpenSelectUnitUi(actedAction);
                 break;
 
             case AffairsAction.Subjugation:
-                useResource = RoundUseResource(sData.MilitaryForces, parameter.Args1, parameter.Args2);
+                useResource = RoundUseResource(country.MilitaryForces, parameter.Args1, parameter.Args2);
                 effectPower = 0;
                 OpenSelectUnitUi(actedAction);
                 break;

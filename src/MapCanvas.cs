@@ -25,10 +25,10 @@ public class MapCanvas : MonoBehaviour
         }
     }
 
-    public void Show(bool isHavaTouchControll, bool isAnimationMark)
+    public void Show(bool isHaveTouchControl, bool isAnimationMark)
     {
         gameObject.SetActive(true);
-        isReceiveTouchInput = isHavaTouchControll;
+        isReceiveTouchInput = isHaveTouchControl;
         int capturedCastleCount = DataManager.Instance.Country.CapturedCastleNum;
         int showCount;
         if (isAnimationMark)

@@ -32,7 +32,7 @@ public class UtageReportEvent : MonoBehaviour
     private IEnumerator PlaySinario(AdvEngine engine, CountryData countryData, string msg, UnityAction callback)
     {
         int revenue = GameParameters.CalcRevenue(countryData);
-        int soldierCostCost = GameParameters.CalcSoldierCost(countryData);
+        int soldierCost = GameParameters.CalcSoldierCost(countryData);
         int cost = GameParameters.CalcMonthlyCost(countryData);
 
         CapitalOfChange = revenue - cost;
@@ -49,7 +49,7 @@ public class UtageReportEvent : MonoBehaviour
         engine.Param.SetParameterInt(keys[0], CapitalOfChange);
         engine.Param.SetParameterInt(keys[1], revenue);
         engine.Param.SetParameterInt(keys[2], cost);
-        engine.Param.SetParameterInt(keys[4], soldierCostCost);
+        engine.Param.SetParameterInt(keys[4], soldierCost);
         engine.Param.SetParameterString(keys[5], msg);
         engine.Param.SetParameterBoolean(keys[6], msg.Equals(string.Empty));
 
@@ -102,9 +102,9 @@ public class UtageReportEvent : MonoBehaviour
         }
 
         int wounded_military = 0;
-        foreach (var comebackMilitaryInfos in countryData.ComebackMilitaryInfos)
+        foreach (var comebackMilitaryInfo in countryData.ComebackMilitaryInfos)
         {
-            wounded_military += comebackMilitaryInfos.Militarys;
+            wounded_military += comebackMilitaryInfo.Militarys;
         }
 
         if (!ret.Equals(string.Empty)) ret += "\n";

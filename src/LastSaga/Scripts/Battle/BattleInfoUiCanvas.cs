@@ -21,16 +21,16 @@ namespace LastSaga.Scripts.Battle
 
         public void UpdateInfoText()
         {
-            var tmpBattle = DataManager.Instance.Battle;
-            playerMoraleText.text = tmpBattle.PlayerTroop.Morale.ToString();
-            enemyMoraleText.text = tmpBattle.EnemyTroop.Morale.ToString();
-            playerMilitaryText.text = tmpBattle.PlayerTroop.NowMilitaryStrength.ToString();
-            enemyMilitaryText.text = tmpBattle.EnemyTroop.NowMilitaryStrength.ToString();
-            playerFormationText.text = tmpBattle.PlayerTroop.FormationName;
-            enemyFormationText.text = tmpBattle.EnemyTroop.FormationName;
+            var battle = DataManager.Instance.Battle;
+            playerMoraleText.text = battle.PlayerTroop.Morale.ToString();
+            enemyMoraleText.text = battle.EnemyTroop.Morale.ToString();
+            playerMilitaryText.text = battle.PlayerTroop.NowMilitaryStrength.ToString();
+            enemyMilitaryText.text = battle.EnemyTroop.NowMilitaryStrength.ToString();
+            playerFormationText.text = battle.PlayerTroop.FormationName;
+            enemyFormationText.text = battle.EnemyTroop.FormationName;
             // Only the player side has a surprise mark; it is shown exactly while the player troop
             // carries the Surprised buff.
-            playerSurprisedMark.gameObject.SetActive(tmpBattle.PlayerTroop.BuffKind == BattleData.Buff.Surprised);
+            playerSurprisedMark.gameObject.SetActive(battle.PlayerTroop.BuffKind == BattleData.Buff.Surprised);
         }
 
         public void ShowPlayerDamage(int damage)

@@ -29,10 +29,10 @@ namespace LastSaga.Scripts.Battle
         public UnityAction goAheadCallback;
 
         // 武将グラを設定
-        public void SettingLeaderSprite(int palyerUnitId, int enemyUnitId)
+        public void SettingLeaderSprite(int playerUnitId, int enemyUnitId)
         {
             playerSoldiers[0].GetComponent<SpriteRenderer>().sprite =
-                CharaChipLoader.Instance.GetCharaSprite(palyerUnitId, CharaChipLoader.CharaDirect.Right, 0);
+                CharaChipLoader.Instance.GetCharaSprite(playerUnitId, CharaChipLoader.CharaDirect.Right, 0);
             enemySoldiers[0].GetComponent<SpriteRenderer>().sprite =
                 CharaChipLoader.Instance.GetCharaSprite(enemyUnitId, CharaChipLoader.CharaDirect.Left, 0);
         }

@@ -88,13 +88,13 @@ namespace LastSaga.Scripts.Castle
                 isGiveReward = false;
                 
                 // The count is taken before adding, so the message shows the actual gain.
-                var useDiamond = DataManager.Instance.Profile.DiamondNum;
+                var heldDiamond = DataManager.Instance.Profile.DiamondNum;
                 DataManager.Instance.Profile.DiamondNum += 3;
                 // Restarts the ten-minute cooldown that CheckTime measures.
                 DataManager.Instance.Profile.DiamondAcquiredTicks = DateTime.Now.Ticks;
                 DataManager.Instance.Save();
                 if (statusHeader != null) statusHeader.UpdateShow();
-                errorShowCanvas.Show($"ダイヤを{DataManager.Instance.Profile.DiamondNum - useDiamond}個獲得しました");
+                errorShowCanvas.Show($"ダイヤを{DataManager.Instance.Profile.DiamondNum - heldDiamond}個獲得しました");
             }
 
             if (isCloseMovie)
