@@ -36,14 +36,14 @@ public class CharaChipLoader : SingletonMonoBehaviour<CharaChipLoader> {
 
 	/// <summary>
 	/// Each id appears once across all files, because GetCharaSprite returns the first file whose
-	/// id list contains it. The three soldier and hero indexes above must match entries here.
+	/// id list contains it. HeroChipIndex above must match an entry here.
 	/// </summary>
 	private readonly CharaChip[] charaChips = {
 		new CharaChip("Chara01", new[] { 20, 3, 15, 11, 6, 18, 13, 16 }),
 		new CharaChip("Chara02", new[] { 1, 2, 10, 9, 17, 12, 8, 14 }),
 		new CharaChip("Chara03", new[] { 22, 21, 4, 5, 7, 23, 0, 19 }),
-		new CharaChip("Soldier1", new[] { 24 }),
-		new CharaChip("Soldier2", new[] { 25 })
+		new CharaChip("Soldier1", new[] { PlayerSoldierChipIndex }),
+		new CharaChip("Soldier2", new[] { EnemySoldierChipIndex })
 	};
 
 	protected override void Awake () {

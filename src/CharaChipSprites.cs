@@ -14,7 +14,7 @@ public class CharaChipSprites : MonoBehaviour {
 
     public void LoadImage()
     {
-        hiro.sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(23, CharaChipLoader.CharaDirect.Front, 0);
+        hiro.sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(CharaChipLoader.HeroChipIndex, CharaChipLoader.CharaDirect.Front, 0);
         wiseman.sprite = SingletonMonoBehaviour<CharaChipLoader>.Instance.GetCharaSprite(0, CharaChipLoader.CharaDirect.Front, 0);
 
         // Assumes HaveUnitInfos has at least units.Length entries; slot i maps to sprite i.

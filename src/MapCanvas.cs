@@ -56,7 +56,7 @@ public class MapCanvas : MonoBehaviour
         }
 
         // With more than 9 captured, no soldier text is updated.
-        if (capturedCastleCount > 9)
+        if (capturedCastleCount > CountryData.EnemyCastleNum)
         {
             return;
         }
